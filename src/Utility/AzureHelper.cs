@@ -201,10 +201,10 @@ namespace MonitoringApplication.Utility
                 if (serviceVMs == null)
                     throw new System.Exception("the cloud service(vm container) is not exist");
                 IList<Microsoft.WindowsAzure.Management.Compute.Models.HostedServiceGetDetailedResponse.Deployment> deployments = serviceVMs.Deployments;
-                // Empty cloud services come back from GetIaaSOrEmptyCloudServices, so any empty
-                // service in the subscription makes this throw and ends the whole listing.
+                // Empty cloud services come back from GetIaaSOrEmptyCloudServices too; they hold no
+                // VM, so they are skipped.
                 if (deployments == null || deployments.Count == 0)
-                    throw new Exception("the vm is not exist");
+                    continue;
                 Microsoft.WindowsAzure.Management.Compute.Models.HostedServiceGetDetailedResponse.Deployment deploy = deployments[0];
                 foreach (Microsoft.WindowsAzure.Management.Compute.Models.RoleInstance r in deploy.RoleInstances)
                 {
