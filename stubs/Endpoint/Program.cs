@@ -28,7 +28,7 @@ namespace ManagementEndpoint
         /// <summary>
         /// Listens on 127.0.0.1:port and answers each request on a background thread.
         /// </summary>
-        public static HttpListener Start(int port, string dataFile)
+        public static void Start(int port, string dataFile)
         {
             JObject data = JObject.Parse(File.ReadAllText(dataFile));
             var listener = new HttpListener();
@@ -39,7 +39,6 @@ namespace ManagementEndpoint
                 while (listener.IsListening)
                     Serve(listener.GetContext(), data);
             }) { IsBackground = true }.Start();
-            return listener;
         }
 
         private static void Serve(HttpListenerContext context, JObject data)
