@@ -25,7 +25,7 @@ namespace MonitoringApplication.Utility
         private static string SubscriptionCertificate;
         private static string SubscriptionID;
         private static string ServiceManagementUrl;
-        private static ComputeManagementClient _computerClient;
+        private static ComputeManagementClient _computeClient;
         private static WebSiteManagementClient _webSiteClient;
         private static MetricsClient _metricsClient;
 
@@ -39,7 +39,7 @@ namespace MonitoringApplication.Utility
             SubscriptionCertificate = ConfigurationManager.AppSettings["ManagementCertificate"];
             SubscriptionID = ConfigurationManager.AppSettings["SubscriptionID"];
             ServiceManagementUrl = ConfigurationManager.AppSettings["ServiceManagementUrl"];
-            _computerClient = null;
+            _computeClient = null;
             _webSiteClient = null;
             _metricsClient = null;
             // The setting holds the whole management certificate as Base64, and the certificate
@@ -50,7 +50,7 @@ namespace MonitoringApplication.Utility
             {
                 // All three clients share the same credentials and endpoint URL taken from
                 // configuration.
-                _computerClient = new ComputeManagementClient(credentials, new Uri(ServiceManagementUrl));
+                _computeClient = new ComputeManagementClient(credentials, new Uri(ServiceManagementUrl));
                 _webSiteClient=new WebSiteManagementClient(credentials,new Uri(ServiceManagementUrl));
                 _metricsClient=new MetricsClient(credentials,new Uri(ServiceManagementUrl)); 
             }
@@ -65,12 +65,12 @@ namespace MonitoringApplication.Utility
         /// </summary>
         public List<CloudService> GetIaaSOrEmptyCloudServices()
         {
-            if (_computerClient == null) throw new System.NullReferenceException("the computerClient object is null");
+            if (_computeClient == null) throw new System.NullReferenceException("the computerClient object is null");
             List<CloudService> services = new List<CloudService>();
             HostedServiceListResponse result = null;
             try
             {
-                result = _computerClient.HostedServices.List();
+                result = _computeClient.HostedServices.List();
             }
             catch (Exception)
             {
@@ -96,7 +96,7 @@ namespace MonitoringApplication.Utility
                         }
                         if (status == "IaaSCloudServices")
                         {
-                            HostedServiceGetDetailedResponse detailed = _computerClient.HostedServices.GetDetailed(item.ServiceName);
+                            HostedServiceGetDetailedResponse detailed = _computeClient.HostedServices.GetDetailed(item.ServiceName);
                             CloudService cs = new CloudService()
                             {
                                 ServiceName = item.ServiceName,
@@ -120,11 +120,11 @@ namespace MonitoringApplication.Utility
             {
                 throw new System.NullReferenceException("serviceName is null");
             }
-            if (_computerClient == null)
+            if (_computeClient == null)
             {
                 throw new System.NullReferenceException("the computerClient object is null");
             }
-            HostedServiceGetDetailedResponse response = _computerClient.HostedServices.GetDetailed(serviceName);
+            HostedServiceGetDetailedResponse response = _computeClient.HostedServices.GetDetailed(serviceName);
             if (response == null)
             {
                 throw new System.Exception("未找到指定云服务");
@@ -184,7 +184,7 @@ namespace MonitoringApplication.Utility
         public List<Models.VirtualMachine> GetVMs()
         {
 
-            if (_computerClient == null) throw new System.NullReferenceException();
+            if (_computeClient == null) throw new System.NullReferenceException();
             List<CloudService> services = GetIaaSOrEmptyCloudServices();
             List<Models.VirtualMachine> vms = new List<Models.VirtualMachine>();
             foreach (CloudService item in services)
@@ -192,7 +192,7 @@ namespace MonitoringApplication.Utility
                 HostedServiceGetDetailedResponse serviceVMs = null;
                 try
                 {
-                    serviceVMs = _computerClient.HostedServices.GetDetailed(item.ServiceName);
+                    serviceVMs = _computeClient.HostedServices.GetDetailed(item.ServiceName);
                 }
                 catch (Exception)
                 {
@@ -208,7 +208,7 @@ namespace MonitoringApplication.Utility
                 Microsoft.WindowsAzure.Management.Compute.Models.HostedServiceGetDetailedResponse.Deployment deploy = deployments[0];
                 foreach (Microsoft.WindowsAzure.Management.Compute.Models.RoleInstance r in deploy.RoleInstances)
                 {
-                    VirtualMachineGetResponse response = _computerClient.VirtualMachines.Get(item.ServiceName,deploy.Name,r.InstanceName);
+                    VirtualMachineGetResponse response = _computeClient.VirtualMachines.Get(item.ServiceName,deploy.Name,r.InstanceName);
                     RoleInstance role_instace = null;
                     if (deploy.RoleInstances.Count > 0)
                     {
