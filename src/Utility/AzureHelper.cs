@@ -209,7 +209,7 @@ namespace MonitoringApplication.Utility
                 foreach (Microsoft.WindowsAzure.Management.Compute.Models.RoleInstance r in deploy.RoleInstances)
                 {
                     VirtualMachineGetResponse response = _computeClient.VirtualMachines.Get(item.ServiceName,deploy.Name,r.InstanceName);
-                    RoleInstance role_instace = null;
+                    RoleInstance roleInstance = null;
                     if (deploy.RoleInstances.Count > 0)
                     {
                         // This matches by role name and keeps the last match, so with several
@@ -219,44 +219,44 @@ namespace MonitoringApplication.Utility
                         {
                             if (role.RoleName == response.RoleName)
                             {
-                                role_instace = role;
+                                roleInstance = role;
                             }
                         }
                     }
                     Models.VirtualMachine vm = new Models.VirtualMachine()
                     {
-                        IPAddress = role_instace.IPAddress,
+                        IPAddress = roleInstance.IPAddress,
                         AvailabilitySetName = response.AvailabilitySetName,
                         Locatin = serviceVMs.Properties.Location,
                         ServiceName = item.ServiceName,
                         DeploymentName = deploy.Name,
                         VMName = response.RoleName
                     };
-                    if (role_instace != null)
+                    if (roleInstance != null)
                     {
                         // Power state and instance status are mapped together into a display text.
                         // Pairs not listed leave Status unset.
-                        if (role_instace.PowerState == RoleInstancePowerState.Starting && role_instace.InstanceStatus == "CreatingVM")
+                        if (roleInstance.PowerState == RoleInstancePowerState.Starting && roleInstance.InstanceStatus == "CreatingVM")
                         {
                             vm.Status = "正在创建";
                         }
-                        else if (role_instace.PowerState == RoleInstancePowerState.Starting && role_instace.InstanceStatus == "RoleStateUnknown")
+                        else if (roleInstance.PowerState == RoleInstancePowerState.Starting && roleInstance.InstanceStatus == "RoleStateUnknown")
                         {
                             vm.Status = "正在启动";
                         }
-                        else if (role_instace.PowerState == RoleInstancePowerState.Started && role_instace.InstanceStatus == "Provisioning")
+                        else if (roleInstance.PowerState == RoleInstancePowerState.Started && roleInstance.InstanceStatus == "Provisioning")
                         {
                             vm.Status = "正在启动 (正在预配)";
                         }
-                        else if (role_instace.PowerState == RoleInstancePowerState.Started && role_instace.InstanceStatus == "ReadyRole")
+                        else if (roleInstance.PowerState == RoleInstancePowerState.Started && roleInstance.InstanceStatus == "ReadyRole")
                         {
                             vm.Status = "正在运行";
                         }
-                        else if (role_instace.PowerState == RoleInstancePowerState.Stopped && role_instace.InstanceStatus == "StoppedDeallocated")
+                        else if (roleInstance.PowerState == RoleInstancePowerState.Stopped && roleInstance.InstanceStatus == "StoppedDeallocated")
                         {
                             vm.Status = "已停止(已取消分配)";
                         }
-                        else if (role_instace.PowerState == RoleInstancePowerState.Stopped && role_instace.InstanceStatus == "StoppedVM")
+                        else if (roleInstance.PowerState == RoleInstancePowerState.Stopped && roleInstance.InstanceStatus == "StoppedVM")
                         {
                             vm.Status = "已停止";
                         }
@@ -319,29 +319,29 @@ namespace MonitoringApplication.Utility
             // 14 points per metric when the service reports each grain.
             var result = _metricsClient.MetricValues.List(resourceId, metricNames,null, TimeSpan.FromMinutes(5), DateTime.UtcNow.AddHours(-1).AddMinutes(-10), DateTime.UtcNow);
             List<MonitoringData> responseData = new List<MonitoringData>();
-            foreach (var days in result.MetricValueSetCollection.Value)
+            foreach (var metricValueSet in result.MetricValueSetCollection.Value)
             {
                 MonitoringData md = new MonitoringData()
                 {
-                    DisplayName = days.DisplayName,
-                    EndTime = days.EndTime,
-                    Name = days.Name,
-                    Namespace = days.Namespace,
-                    PrimaryAggregation = days.PrimaryAggregation,
-                    StartTime = days.StartTime,
-                    TimeGrain = days.TimeGrain,
-                    Unit = days.Unit
+                    DisplayName = metricValueSet.DisplayName,
+                    EndTime = metricValueSet.EndTime,
+                    Name = metricValueSet.Name,
+                    Namespace = metricValueSet.Namespace,
+                    PrimaryAggregation = metricValueSet.PrimaryAggregation,
+                    StartTime = metricValueSet.StartTime,
+                    TimeGrain = metricValueSet.TimeGrain,
+                    Unit = metricValueSet.Unit
                 };
                 List<Models.MetricValue> values = new List<Models.MetricValue>();
-                foreach (var val in days.MetricValues)
+                foreach (var val in metricValueSet.MetricValues)
                 {
                     Models.MetricValue value = new Models.MetricValue()
                     {
                         Annotation = val.Annotation,
-                        Average = days.DisplayName == "Percentage CPU"?val.Average*100:val.Average/1000,
+                        Average = metricValueSet.DisplayName == "Percentage CPU"?val.Average*100:val.Average/1000,
                         Count = val.Count,
-                        Maximum = days.DisplayName == "Percentage CPU"?val.Maximum*100:val.Maximum/1000,
-                        Minimum = days.DisplayName == "Percentage CPU"?val.Minimum*100:val.Minimum/1000,
+                        Maximum = metricValueSet.DisplayName == "Percentage CPU"?val.Maximum*100:val.Maximum/1000,
+                        Minimum = metricValueSet.DisplayName == "Percentage CPU"?val.Minimum*100:val.Minimum/1000,
                         Timestamp = val.Timestamp.AddHours(8).ToString("MM/dd HH:mm"),
                         Total = val.Total
                     };
@@ -368,40 +368,40 @@ namespace MonitoringApplication.Utility
                     metricNames.Add(metric.Name);
             }
             metricNames = metricNames.Distinct().ToList();
-            MetricValueListResponse webSivteMetrics = null;
+            MetricValueListResponse webSiteMetrics = null;
             try
             {
                 // This query uses one-minute grains and local time rather than UTC, which is
                 // unlike the VM query. A failed query returns the empty list instead of throwing.
-                webSivteMetrics = _metricsClient.MetricValues.List(webSiteResourceId, metricNames, null, TimeSpan.FromMinutes(1), DateTime.Now.AddHours(-1).AddMinutes(-10), DateTime.Now);
+                webSiteMetrics = _metricsClient.MetricValues.List(webSiteResourceId, metricNames, null, TimeSpan.FromMinutes(1), DateTime.Now.AddHours(-1).AddMinutes(-10), DateTime.Now);
             }
             catch (Exception)
             {
                 return websiteMetricData;
             }
-            foreach (var days in webSivteMetrics.MetricValueSetCollection.Value)
+            foreach (var metricValueSet in webSiteMetrics.MetricValueSetCollection.Value)
             {
                 MonitoringData md = new MonitoringData()
                 {
-                    DisplayName = days.DisplayName,
-                    EndTime = days.EndTime,
-                    Name = days.Name,
-                    Namespace = days.Namespace,
-                    PrimaryAggregation = days.PrimaryAggregation,
-                    StartTime = days.StartTime,
-                    TimeGrain = days.TimeGrain,
-                    Unit = days.Unit
+                    DisplayName = metricValueSet.DisplayName,
+                    EndTime = metricValueSet.EndTime,
+                    Name = metricValueSet.Name,
+                    Namespace = metricValueSet.Namespace,
+                    PrimaryAggregation = metricValueSet.PrimaryAggregation,
+                    StartTime = metricValueSet.StartTime,
+                    TimeGrain = metricValueSet.TimeGrain,
+                    Unit = metricValueSet.Unit
                 };
                 List<Models.MetricValue> values = new List<Models.MetricValue>();
-                foreach (var val in days.MetricValues)
+                foreach (var val in metricValueSet.MetricValues)
                 {
                     Models.MetricValue value = new Models.MetricValue()
                     {
                         Annotation = val.Annotation,
-                        Average = days.DisplayName == "Percentage CPU" ? val.Average * 100 : val.Average / 1000,
+                        Average = metricValueSet.DisplayName == "Percentage CPU" ? val.Average * 100 : val.Average / 1000,
                         Count = val.Count,
-                        Maximum = days.DisplayName == "Percentage CPU" ? val.Maximum * 100 : val.Maximum / 1000,
-                        Minimum = days.DisplayName == "Percentage CPU" ? val.Minimum * 100 : val.Minimum / 1000,
+                        Maximum = metricValueSet.DisplayName == "Percentage CPU" ? val.Maximum * 100 : val.Maximum / 1000,
+                        Minimum = metricValueSet.DisplayName == "Percentage CPU" ? val.Minimum * 100 : val.Minimum / 1000,
                         Timestamp = val.Timestamp.AddHours(8).ToString("MM/dd HH:mm"),
                         Total = val.Total
                     };
