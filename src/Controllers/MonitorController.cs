@@ -33,12 +33,8 @@ namespace MonitoringApplication.Controllers
         public void GetVMs()
         {
             AzureHelper helper = new AzureHelper();
-            List<WebSite> webSitesList = new List<WebSite>();
-            // The empty list created above is replaced by the helper's result, so it is never
-            // used.
-            webSitesList = helper.GetWebApps();
-            List<VirtualMachine> virtualMachinesList = new List<VirtualMachine>();
-            virtualMachinesList = helper.GetVMs();
+            List<WebSite> webSitesList = helper.GetWebApps();
+            List<VirtualMachine> virtualMachinesList = helper.GetVMs();
             ViewData["WebSites"] = webSitesList;
             ViewData["VMs"] = virtualMachinesList;
         }
