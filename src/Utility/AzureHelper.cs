@@ -152,7 +152,7 @@ namespace MonitoringApplication.Utility
                 // caller skips that service.
                 if (deployment.RoleInstances != null && deployment.RoleInstances.Count > 0)
                 {
-                    Microsoft.WindowsAzure.Management.Compute.Models.RoleInstance instance = deployment.RoleInstances[0];
+                    RoleInstance instance = deployment.RoleInstances[0];
                     if (regex.IsMatch(instance.InstanceName))
                     {
                         if (deployment.DeploymentSlot == DeploymentSlot.Production)
@@ -200,13 +200,13 @@ namespace MonitoringApplication.Utility
                 }
                 if (serviceVMs == null)
                     throw new System.Exception("the cloud service(vm container) is not exist");
-                IList<Microsoft.WindowsAzure.Management.Compute.Models.HostedServiceGetDetailedResponse.Deployment> deployments = serviceVMs.Deployments;
+                IList<HostedServiceGetDetailedResponse.Deployment> deployments = serviceVMs.Deployments;
                 // Empty cloud services come back from GetIaaSOrEmptyCloudServices too; they hold no
                 // VM, so they are skipped.
                 if (deployments == null || deployments.Count == 0)
                     continue;
-                Microsoft.WindowsAzure.Management.Compute.Models.HostedServiceGetDetailedResponse.Deployment deploy = deployments[0];
-                foreach (Microsoft.WindowsAzure.Management.Compute.Models.RoleInstance r in deploy.RoleInstances)
+                HostedServiceGetDetailedResponse.Deployment deploy = deployments[0];
+                foreach (RoleInstance r in deploy.RoleInstances)
                 {
                     VirtualMachineGetResponse response = _computeClient.VirtualMachines.Get(item.ServiceName,deploy.Name,r.InstanceName);
                     RoleInstance roleInstance = null;
